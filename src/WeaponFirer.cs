@@ -33,12 +33,12 @@ public class WeaponFirer : MonoBehaviour
 	private void Update()
 	{
 		// The reload sound waits until the cooldown has fully run out, so it plays at the end of
-		// the reload, not at its start.
+		// the reload, not at its start, and before a held button fires again.
 		if (cooldownCounter > 0f)
 		{
 			cooldownCounter -= Time.deltaTime;
 		}
-		else if (playReloadSoundFlag)
+		if (cooldownCounter <= 0f && playReloadSoundFlag)
 		{
 			playReloadSoundFlag = false;
 			if (!string.IsNullOrEmpty(cachedWeaponType.reloadSound))
