@@ -233,8 +233,8 @@ public class WeaponFirer : MonoBehaviour
 				// play ray FX
 				if (weapon.rayFX != null)
 				{
-					// visualOrigin must not be null when rayFX is set. The beam runs from the
-					// barrel to the hit point, not from the camera.
+					// The beam runs from the barrel, or from origin without one, to the hit point.
+					visualOrigin ??= origin;
 					Vector3 rayDist = fxEndPos - visualOrigin.position;
 					Vector3 fxSpawnPosition = visualOrigin.position - (rayDist.normalized * rayFXOffset);
 					GameObject rayObj = Instantiate(weapon.rayFX, fxSpawnPosition, visualOrigin.rotation);

@@ -71,7 +71,8 @@ public class WeaponTests
 		Example.Run(0.5f);
 		Assert.True(s.target.transform.position.z > 4.2f);
 
-		// Health one level up, on the parent of the collider hit.
+		// Health one level up, on the parent of the collider hit, by a weapon with no barrel end.
+		s.raycast.endOfBarrel = null;
 		Health body = Example.Make("Body", null, new Vector3(0f, 1.5f, 2f)).AddComponent<Health>();
 		GameObject part = Example.Make("Part", body.transform, Vector3.zero);
 		part.layer = Example.TargetLayer;
