@@ -81,6 +81,7 @@ public class WeaponFirer : MonoBehaviour
 	public void UpdateWeapon(WeaponType weapon)
 	{
 		cooldownCounter = 0f;
+		shotsFired = 0;
 		playReloadSoundFlag = true;
 		cachedWeaponType = weapon;
 	}
