@@ -115,7 +115,7 @@ public class WeaponManager : MonoBehaviour
 			return;
 		}
 
-		// call firer which will do the posath
+		// call firer which will do the rest
 		weaponFirer.FireWeapon(currentWeaponInstance, weaponCamera.transform, weaponCamera.transform.forward, currentWeaponInstance.endOfBarrel, null);
 
 		// screen shake
