@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
-/// One test a use of the weapon, on the example's scene, with the rules that they rest on.
+/// One test for each use of the weapon, on the example's scene, with the rules that they rest on.
 /// </summary>
 public class WeaponTests
 {
